@@ -169,9 +169,8 @@ namespace DeviceIDCommon
             SelectQuery selectQuery = new SelectQuery("Win32_ComputerSystemProduct");
             ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, selectQuery);
             ManagementObject computerInfo = searcher.Get().OfType<ManagementObject>().FirstOrDefault();
-            // The indexer value is assumed non-null; a null UUID property would throw here and
-            // escape the constructor.
-            if (computerInfo != null) uuid = computerInfo["UUID"].ToString();
+            // Convert.ToString turns a null UUID into an empty string instead of throwing.
+            if (computerInfo != null) uuid = Convert.ToString(computerInfo["UUID"]);
             return uuid;
         }
 
