@@ -151,9 +151,8 @@ namespace CalroNia
                 if (sFormat == "MM-DD-YY") sReturn = Left(sIn, 2) + "-" + Mid(sIn, 2, 2) + "-" + Right(sIn, 2);
                 if (sFormat == "MM-DD-YYYY")
                 {
-                    // The pivot here is 30, unlike 20 in DateFormatDefault. Right(sReturn, 2)
-                    // reads the last two characters of the original text, not of the digits only.
-                    if (Convert.ToInt32(Right(sReturn, 2)) <= 30) sReturn = Left(sIn, 2) + "-" + Mid(sIn, 2, 2) + "-20" + Right(sIn, 2);
+                    // The pivot here is 30, unlike 20 in DateFormatDefault.
+                    if (Convert.ToInt32(Right(sIn, 2)) <= 30) sReturn = Left(sIn, 2) + "-" + Mid(sIn, 2, 2) + "-20" + Right(sIn, 2);
                     else sReturn = Left(sIn, 2) + "-" + Mid(sIn, 2, 2) + "-19" + Right(sIn, 2);
                 }
             }
@@ -168,7 +167,7 @@ namespace CalroNia
                 if (sFormat == "MM/DD/YY") sReturn = Left(sIn, 2) + "/" + Mid(sIn, 2, 2) + "/" + Right(sIn, 2);
                 if (sFormat == "MM/DD/YYYY")
                 {
-                    if (Convert.ToInt32(Right(sReturn, 2)) <= 30) sReturn = Left(sIn, 2) + "/" + Mid(sIn, 2, 2) + "/20" + Right(sIn, 2);
+                    if (Convert.ToInt32(Right(sIn, 2)) <= 30) sReturn = Left(sIn, 2) + "/" + Mid(sIn, 2, 2) + "/20" + Right(sIn, 2);
                     else sReturn = Left(sIn, 2) + "/" + Mid(sIn, 2, 2) + "/19" + Right(sIn, 2);
                 }
             }
@@ -209,8 +208,8 @@ namespace CalroNia
             sDate1 = argDate.ToString("MM-dd-yyyy");
             string m1 = Left(sDate1, 2);
             string m2 = Left(sDate2, 2);
-            string d1 = Mid(sDate1, 4, 2);
-            string d2 = Mid(sDate2, 4, 2);
+            string d1 = Mid(sDate1, 3, 2);
+            string d2 = Mid(sDate2, 3, 2);
             string y1 = Right(sDate1, 4);
             string y2 = Right(sDate2, 4);
             int deltaY = StringToInt(y2) - StringToInt(y1);
@@ -774,7 +773,7 @@ namespace CalroNia
         }
         /// <summary>
         /// Shifts the rows after iRow up by one. iRows must be less than the array's row count
-        /// because row i+1 is read. The row cleared afterwards is iRow+1, not the last row.
+        /// because row i+1 is read. The last row read, iRows, is cleared afterwards.
         /// </summary>
         public static void DeleteIntArrayRow(ref int[,] aIn, int iRow, int iRows, int iCols)
         {
@@ -782,7 +781,7 @@ namespace CalroNia
             {
                 for (int j = 0; j < iCols; j++) aIn[i, j] = aIn[i + 1, j];
             }
-            int i2 = iRow + 1;
+            int i2 = iRows;
             for (int j = 0; j < iCols; j++) aIn[i2, j] = 0;
         }
         public static void DeleteFloatArrayRow(ref float[,] aIn, int iRow, int iRows, int iCols)
@@ -791,7 +790,7 @@ namespace CalroNia
             {
                 for (int j = 0; j < iCols; j++) aIn[i, j] = aIn[i + 1, j];
             }
-            int i2 = iRow + 1;
+            int i2 = iRows;
             for (int j = 0; j < iCols; j++) aIn[i2, j] = 0;
         }
         public static void DeleteDoubleArrayRow(ref double[,] aIn, int iRow, int iRows, int iCols)
@@ -800,7 +799,7 @@ namespace CalroNia
             {
                 for (int j = 0; j < iCols; j++) aIn[i, j] = aIn[i + 1, j];
             }
-            int i2 = iRow + 1;
+            int i2 = iRows;
             for (int j = 0; j < iCols; j++) aIn[i2, j] = 0;
         }
 
@@ -810,7 +809,7 @@ namespace CalroNia
             {
                 for (int j = 0; j < iCols; j++) aIn[i, j] = aIn[i + 1, j];
             }
-            int i2 = iRow + 1;
+            int i2 = iRows;
             for (int j = 0; j < iCols; j++) aIn[i2, j] = "";
         }
         public static void DeleteBoolArrayRow(ref bool[,] aIn, int iRow, int iRows, int iCols)
@@ -819,7 +818,7 @@ namespace CalroNia
             {
                 for (int j = 0; j < iCols; j++) aIn[i, j] = aIn[i + 1, j];
             }
-            int i2 = iRow + 1;
+            int i2 = iRows;
             for (int j = 0; j < iCols; j++) aIn[i2, j] = false;
         }
         /// <summary>
@@ -1105,13 +1104,13 @@ namespace CalroNia
             {
                 string sNext, sRest, sMI;
                 int i = sName.IndexOf(" ");
-                if (i != 0)
+                if (i > 0)
                 {
-                    sNext = Left(sName, i - 1);
-                    sRest = Mid(sName, i);
+                    sNext = Left(sName, i);
+                    sRest = Mid(sName, i + 1);
                     
                     int j = sRest.IndexOf(" ");
-                    if (j == 2)
+                    if (j == 1)
                     {
                         sMI = Left(sRest, 1);
                         sRest = Mid(sRest, 2);
