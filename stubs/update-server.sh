@@ -31,6 +31,8 @@ CNF
 
 if ! mariadb-admin ping --silent >/dev/null 2>&1; then
     service mariadb start >/dev/null
+elif [ "$(mariadb -N -e 'SELECT @@have_ssl')" != YES ]; then
+    service mariadb restart >/dev/null
 fi
 for i in $(seq 1 60); do
     mariadb-admin ping --silent >/dev/null 2>&1 && break
