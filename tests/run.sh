@@ -1,11 +1,11 @@
 #!/usr/bin/env bash
-# The test command: installs what the run needs where missing, starts the update server's stand-in,
-# builds both parts and the library's example, and runs the tests under Mono and Xvfb.
+# The test command: installs Mono and Xvfb where missing, starts the update server's stand-in (which
+# installs MariaDB itself), builds both parts and the library's example, and runs the tests.
 set -euo pipefail
 cd "$(dirname "$0")/.."
 
 missing=()
-for package in mono-complete xvfb xauth mariadb-server openssl; do
+for package in mono-complete xvfb xauth; do
     dpkg -s "$package" >/dev/null 2>&1 || missing+=("$package")
 done
 if [ ${#missing[@]} -gt 0 ]; then
