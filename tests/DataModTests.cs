@@ -3,10 +3,13 @@ using CalroNia;
 using MySql.Data.MySqlClient;
 using Xunit;
 
-// Runs against the update server that tests/run.sh starts (stubs/update-server.sh).
+// Runs against the update server that tests/run.sh starts (stubs/update-server.sh). Values go as
+// parameters or through dtResult, not in the SQL; new keys come from NextPK.
 public class DataModTests
 {
+    // App's queries, as App writes them
     private const string sClientQuery = "SELECT PK FROM CLIENT WHERE CLIENT_ID=@clientId AND WINTAX='Y' AND ACCOUNT_STATUS='Y'";
+    private const string sFilesQuery = "SELECT * FROM program_version_update_files_2016 WHERE file_version > @fileVersion AND program_version_pk = @programVersionPk";
 
     private static DataMod Connect()
     {
@@ -17,46 +20,64 @@ public class DataModTests
         return DM;
     }
 
+    // adds a client with an id of its own, wintax and active; DM stays on its row
+    private static string NewClient(DataMod DM)
+    {
+        int iPK = DataMod.NextPK("CLIENT");
+        DM.OpenMySqlQuery("SELECT * FROM CLIENT WHERE PK=@pk", new MySqlParameter("@pk", iPK));
+        DM.dtResult.Rows.Add(iPK, "CLIENT-" + iPK, "Y", "Y");
+        DM.UpdateMySqlTable();
+        return "CLIENT-" + iPK;
+    }
+
+    // how many clients App's query finds for the id
+    private static int Found(string sClientID)
+    {
+        DataMod DM = Connect();
+        DM.OpenMySqlQuery(sClientQuery, new MySqlParameter("@clientId", sClientID));
+        return DM.dtResult.Rows.Count;
+    }
+
+    // adds files to the version, a file_version and a download_folder each
+    private static void AddFiles(DataMod DM, int iVersionPK, params object[] oFiles)
+    {
+        DM.OpenMySqlQuery("SELECT * FROM program_version_update_files_2016");
+        for (int i = 0; i < oFiles.Length; i += 2)
+            DM.dtResult.Rows.Add(DataMod.NextPK("program_version_update_files_2016"), iVersionPK, oFiles[i], "Wintax.exe", oFiles[i + 1], "");
+        DM.UpdateMySqlTable();
+    }
+
     [Fact]
     public void ClientIsFoundByItsId()
     {
-        DataMod DM = Connect();
-        DM.ExecuteMySqlNonQuery("DELETE FROM CLIENT WHERE CLIENT_ID='FOUND-CLIENT'");
-        DM.ExecuteMySqlNonQuery("INSERT INTO CLIENT (PK, CLIENT_ID, WINTAX, ACCOUNT_STATUS) VALUES (NEXTVALUE('CLIENT'), 'FOUND-CLIENT', 'Y', 'Y')");
-
-        DM.OpenMySqlQuery(sClientQuery, new MySqlParameter("@clientId", "FOUND-CLIENT"));
-        Assert.Equal(1, DM.dtResult.Rows.Count);
-        DM.OpenMySqlQuery(sClientQuery, new MySqlParameter("@clientId", "OTHER-CLIENT"));
-        Assert.Equal(0, DM.dtResult.Rows.Count);
-        DM.OpenMySqlQuery("SELECT CLIENT_ID FROM CLIENT WHERE CLIENT_ID='FOUND-CLIENT'");
-        Assert.Equal("FOUND-CLIENT", DM.dtResult.Rows[0]["CLIENT_ID"]);
+        Assert.Equal(1, Found(NewClient(Connect())));
+        Assert.Equal(0, Found("OTHER-CLIENT"));
     }
 
     [Fact]
     public void EditedRowsAreWrittenBack()
     {
         DataMod DM = Connect();
-        DM.ExecuteMySqlNonQuery("DELETE FROM CLIENT WHERE CLIENT_ID='EDITED-CLIENT'");
-        DM.ExecuteMySqlNonQuery("INSERT INTO CLIENT (PK, CLIENT_ID, WINTAX, ACCOUNT_STATUS) VALUES (NEXTVALUE('CLIENT'), 'EDITED-CLIENT', 'Y', 'Y')");
-
-        DM.OpenMySqlQuery("SELECT * FROM CLIENT WHERE CLIENT_ID=@clientId", new MySqlParameter("@clientId", "EDITED-CLIENT"));
-        DM.dtResult.Rows[0]["ACCOUNT_STATUS"] = "N";
-        DM.UpdateMySqlTable();
-        DM.OpenMySqlQuery(sClientQuery, new MySqlParameter("@clientId", "EDITED-CLIENT"));
-        Assert.Equal(0, DM.dtResult.Rows.Count);
-
-        DM.OpenMySqlQuery("SELECT * FROM CLIENT WHERE CLIENT_ID=@clientId", new MySqlParameter("@clientId", "EDITED-CLIENT"));
+        string sClientID = NewClient(DM);
         DataTable DT = DM.dtResult;
-        DT.Rows[0]["ACCOUNT_STATUS"] = "Y";
+        DT.Rows[0]["ACCOUNT_STATUS"] = "N";
         DM.UpdateMySqlTable(DT);
-        DM.OpenMySqlQuery(sClientQuery, new MySqlParameter("@clientId", "EDITED-CLIENT"));
-        Assert.Equal(1, DM.dtResult.Rows.Count);
+        Assert.Equal(0, Found(sClientID));
+
+        DM.dtResult.Rows[0]["ACCOUNT_STATUS"] = "Y";
+        DM.UpdateMySqlTable();
+        Assert.Equal(1, Found(sClientID));
     }
 
     [Fact]
     public void NextPKCountsEachTableOnItsOwn()
     {
-        Connect().ExecuteMySqlNonQuery("DELETE FROM PK_COUNTER WHERE TABLE_NAME='NEW_TABLE'");
+        DataMod DM = Connect();
+        DM.OpenMySqlQuery("SELECT * FROM PK_COUNTER WHERE TABLE_NAME=@tableName", new MySqlParameter("@tableName", "NEW_TABLE"));
+        foreach (DataRow row in DM.dtResult.Rows)
+            row.Delete();
+        DM.UpdateMySqlTable(DM.dtResult);
+
         int iFirst = DataMod.NextPK("CLIENT");
         Assert.Equal(iFirst + 1, DataMod.NextPK("CLIENT"));
         Assert.Equal(1, DataMod.NextPK("NEW_TABLE"));
@@ -65,19 +86,24 @@ public class DataModTests
     [Fact]
     public void PatchFilesNewerThanTheVersionAreListed()
     {
-        // the queries that App and MainWindow run for the files of a newer version
         DataMod DM = Connect();
-        DM.ExecuteMySqlNonQuery("DELETE FROM program_version_update_files_2016 WHERE program_version_pk=9001");
-        DM.ExecuteMySqlNonQuery("INSERT INTO program_version_update_files_2016 (PK, program_version_pk, file_version, file_name, download_folder, link_url) VALUES " +
-            "(NEXTVALUE('program_version_update_files_2016'), 9001, 1.0, 'Wintax.exe', '', 'http://localhost/1.0/Wintax.exe'), " +
-            "(NEXTVALUE('program_version_update_files_2016'), 9001, 1.5, 'Wintax.exe', '', 'http://localhost/1.5/Wintax.exe'), " +
-            "(NEXTVALUE('program_version_update_files_2016'), 9001, 2.0, 'Forms.dll', 'Forms', 'http://localhost/2.0/Forms.dll')");
+        int iVersionPK = DataMod.NextPK("program_version_update_2016");
+        AddFiles(DM, iVersionPK, 1.0, "", 1.5, "", 2.0, "Forms");
 
-        DM.OpenMySqlQuery("SELECT * FROM program_version_update_files_2016 WHERE file_version > @fileVersion AND program_version_pk = @programVersionPk",
-            new MySqlParameter("@fileVersion", 1.0), new MySqlParameter("@programVersionPk", "9001"));
+        DM.OpenMySqlQuery(sFilesQuery, new MySqlParameter("@fileVersion", 1.0), new MySqlParameter("@programVersionPk", iVersionPK.ToString()));
         Assert.Equal(2, DM.dtResult.Rows.Count);
-        DM.OpenMySqlQuery("SELECT * FROM program_version_update_files_2016 WHERE file_version > 1.5 AND program_version_pk = 9001");
+        DM.OpenMySqlQuery(sFilesQuery, new MySqlParameter("@fileVersion", 1.5), new MySqlParameter("@programVersionPk", iVersionPK.ToString()));
         Assert.Equal(1, DM.dtResult.Rows.Count);
-        Assert.Equal("Forms", DM.dtResult.Rows[0]["download_folder"].ToString());
+        Assert.Equal("Forms", DM.dtResult.Rows[0]["download_folder"]);
+    }
+
+    [Fact]
+    public void StatementIsRun()
+    {
+        DataMod DM = Connect();
+        AddFiles(DM, 0, 1.0, "");
+        DM.ExecuteMySqlNonQuery("DELETE FROM program_version_update_files_2016");
+        DM.OpenMySqlQuery("SELECT COUNT(*) FROM program_version_update_files_2016");
+        Assert.Equal(0L, DM.dtResult.Rows[0][0]);
     }
 }
