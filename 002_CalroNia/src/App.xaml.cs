@@ -93,6 +93,13 @@ namespace CalroNia
                     {
                         //Get All Files
                         List<string> Files = System.IO.Directory.GetFiles("PatchFiles").ToList();
+                        List<string> Directory = System.IO.Directory.GetDirectories(@"PatchFiles").ToList();
+                        foreach (string dir in Directory)
+                        {
+                            Files.AddRange(System.IO.Directory.GetFiles(dir).ToList());
+                            System.IO.Directory.CreateDirectory(string.Format("PatchFilesBackup/{0}", new DirectoryInfo(dir).Name));
+                            System.IO.Directory.CreateDirectory(new DirectoryInfo(dir).Name);
+                        }
                         List<string> AlreadyCopiedPatches = new List<string>();
                         Files.Remove(Files.Find(x => x.Contains("NewVersion.dta")));//Remove this file from the list, because we use it to run the prompt
                         Files.Remove(Files.Find(x => x.Contains("Thumbs.db")));
@@ -102,7 +109,7 @@ namespace CalroNia
                             {
                                 //Copy all files from PatchFiles folder, to application
                                 //Backup old files by moving them into the PatchFilesBackup Folder
-                                string FileName = System.IO.Path.GetFileName(file);
+                                string FileName = file.Substring(file.IndexOf('\\') + 1);
                                 bool NewFile = false;
                                 if (System.IO.File.Exists(FileName))
                                 {
@@ -114,11 +121,11 @@ namespace CalroNia
                                 if (NewFile)
                                     AlreadyCopiedPatches.Add(string.Format("PatchFilesBackup/{0}", FileName));
                             }
-                            catch //If there was a fail, all PatchFilesBackup files are put back into the top
+                            catch //If there was a fail, all PatchFilesBackup files are put back where they came from
                             {
                                 foreach (string back in AlreadyCopiedPatches)
                                 {
-                                    string FileName = System.IO.Path.GetFileName(back);
+                                    string FileName = back.Substring(back.IndexOf('/') + 1);
                                     System.IO.File.Copy(back, FileName, true);
                                 }
                                 //Clear folder
@@ -156,6 +163,7 @@ namespace CalroNia
                         System.Windows.Application.Current.Shutdown();
                         break;
                     }
+                    m.Dispose();
                     //Pop up reminding user to close the associated Selnerel program
                     if (MessageBoxResult.Cancel == System.Windows.MessageBox.Show(String.Format("Close {0} To Continue!",FMain.CurrentProgram.sExeName) , "test", MessageBoxButton.OKCancel))
                     {
@@ -286,14 +294,27 @@ namespace CalroNia
                                         wc.DownloadFileAsync(new Uri(ActiveDownloads[0]["link_url"].ToString()), string.Format("PatchFiles\\{0}\\{1}",ActiveDownloads[0]["download_folder"].ToString(), sFileName));
                                     }
                                 }
-                                catch //If there was a catch, just delete the file and try again.
+                                catch //If there was a catch, delete the file and stop, as on a failed download
                                 {
                                     if (System.IO.File.Exists(string.Format("PatchFiles\\{0}", ActiveDownloads[0]["file_name"].ToString())))
                                         System.IO.File.Delete(string.Format("PatchFiles\\{0}", ActiveDownloads[0]["file_name"].ToString()));
                                     Status = PatchStatus.BadPatchFile;
+                                    SelnerelUtils.ShowMessage("There was an issue downloading the patch. Please try again later.");
+                                    this.Dispatcher.Invoke(() =>
+                                    {
+                                        System.Windows.Application.Current.Shutdown();
+                                    });
                                     return;
                                 }
                             }
+                        }
+                        else //No file is newer than this version
+                        {
+                            Status = PatchStatus.Latest;
+                            this.Dispatcher.Invoke(() =>
+                            {
+                                System.Windows.Application.Current.Shutdown();
+                            });
                         }
                     }
                 }//This is if the client is not valid
@@ -328,7 +349,7 @@ namespace CalroNia
         {
         }
         /// <summary>
-        /// Event Complete Changed, shows any error raised by the worker
+        /// Event Complete Changed, shows any error raised by the worker and ends the patcher
         /// </summary>
         /// <param name="sender">N/A</param>
         /// <param name="e">N/A</param>
@@ -337,6 +358,7 @@ namespace CalroNia
             if (e.Error != null)
             {
                 System.Windows.MessageBox.Show((e.Error.Message));
+                System.Windows.Application.Current.Shutdown();
             }
         }
         /// <summary>
@@ -414,6 +436,7 @@ namespace CalroNia
                                     {
                                         Files.AddRange(System.IO.Directory.GetFiles(dir).ToList());
                                         System.IO.Directory.CreateDirectory(string.Format("PatchFilesBackup/{0}", new DirectoryInfo(dir).Name));
+                                        System.IO.Directory.CreateDirectory(new DirectoryInfo(dir).Name);
                                     }
                                     List<string> AlreadyCopiedPatches = new List<string>();
                                     Files.Remove(Files.Find(x => x.Contains("NewVersion.dta")));//Remove this file from the list, because we use it to run the prompt
@@ -436,11 +459,11 @@ namespace CalroNia
                                             if (NewFile)
                                                 AlreadyCopiedPatches.Add(string.Format("PatchFilesBackup/{0}", FileName));
                                         }
-                                        catch //If there was a fail, all PatchFilesBackup files are put back into the top
+                                        catch //If there was a fail, all PatchFilesBackup files are put back where they came from
                                         {
                                             foreach (string back in AlreadyCopiedPatches)
                                             {
-                                                string FileName = Path.GetFileName(back);
+                                                string FileName = back.Substring(back.IndexOf('/') + 1);
                                                 System.IO.File.Copy(back, FileName, true);
                                             }
                                             //Clear Backup Folder
@@ -480,6 +503,7 @@ namespace CalroNia
                                     System.Windows.Application.Current.Shutdown();
                                     break;
                                 }
+                                m.Dispose();
                                 //Pop up reminding user to close the associated Selnerel program
                                 if (MessageBoxResult.Cancel == System.Windows.MessageBox.Show(String.Format("Close {0} To Continue!",FMain.CurrentProgram.sExeName), "test", MessageBoxButton.OKCancel))
                                 {
@@ -523,6 +547,11 @@ namespace CalroNia
                             if (System.IO.File.Exists(string.Format("PatchFiles\\{0}", ActiveDownloads[0]["file_name"].ToString())))
                                 System.IO.File.Delete(string.Format("PatchFiles\\{0}", ActiveDownloads[0]["file_name"].ToString()));
                             Status = PatchStatus.BadPatchFile;
+                            SelnerelUtils.ShowMessage("There was an issue downloading the patch. Please try again later.");
+                            this.Dispatcher.Invoke(() =>
+                            {
+                                System.Windows.Application.Current.Shutdown();
+                            });
                             return;
                         }
                     }

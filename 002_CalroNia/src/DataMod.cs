@@ -88,9 +88,14 @@ namespace CalroNia
             SQLcommand.Connection = dbMySql;
 
             dbMySql.Open();
-            SQLcommand.ExecuteNonQuery();
-
-            dbMySql.Close();
+            try
+            {
+                SQLcommand.ExecuteNonQuery();
+            }
+            finally
+            {
+                dbMySql.Close();
+            }
         }
         /// <summary>
         /// Update the data sets.

@@ -60,6 +60,7 @@ namespace CalroNia
 			if (e.Error != null)
 			{
 				MessageBox.Show(e.Error.Message);
+				Close();
 			}
 			if (bReturn) bUpdateFound = true;
 			else bUpdateFound = false;
@@ -158,6 +159,14 @@ namespace CalroNia
 							}
 						}
 					}
+					else
+					{   //no file is newer than this version
+						Status = PatchStatus.Latest;
+						Dispatcher.Invoke(new Action(() =>
+						{
+							this.Close();
+						}));
+					}
 				}
 				else
 				{
@@ -248,6 +257,7 @@ namespace CalroNia
 								{
 									filelist.AddRange(Directory.GetFiles(s).ToList());
 									Directory.CreateDirectory(String.Format("PatchFilesBackup/{0}", new DirectoryInfo(s).Name));
+									Directory.CreateDirectory(new DirectoryInfo(s).Name);
 								}
 
 								List<string> sBackedUpItems = new List<string>(); //if the patching fails, we need to know what we've already done
@@ -272,7 +282,7 @@ namespace CalroNia
 									{
 										foreach (string u in sBackedUpItems)
 										{   //a replacement file failed to copy, put the original file back
-											string sFileName = System.IO.Path.GetFileName(u);
+											string sFileName = u.Substring(u.IndexOf('/') + 1);
 											File.Copy(u, sFileName, true);
 										}
 										DirectoryInfo ddir = new DirectoryInfo("PatchFilesBackup");
@@ -280,7 +290,7 @@ namespace CalroNia
 										MessageBox.Show(String.Format("There was an issue applying the patch. The file {0}, could not be applied. If this is a " +
 											"network install, please insure that no other workstation has the application currently running.",
 											System.IO.Path.GetFileName(s))); //provide user w/info for self-diagnosis
-										Application.Current.Shutdown();  //no site support for network shares, this may mess them up, but nothing we can do
+										Dispatcher.Invoke(new Action(() => { Application.Current.Shutdown(); }));  //no site support for network shares, this may mess them up, but nothing we can do
 										return;
 									}
 								}
@@ -298,6 +308,7 @@ namespace CalroNia
 								}));
 								Thread.Sleep(3000);  //give them time to read
 								hPrgMutex.ReleaseMutex();
+								hPrgMutex.Dispose();
 								if (File.Exists(FMain.CurrentProgram.sExeName)) System.Diagnostics.Process.Start(FMain.CurrentProgram.sExeName);
 								bInputOK = false;
 								Dispatcher.Invoke(new Action(() =>
@@ -308,6 +319,7 @@ namespace CalroNia
 							}
 							else
 							{
+								hPrgMutex.Dispose();
 								MessageBoxResult mResult = MessageBox.Show(String.Format("Close {0} To Continue!",
 									FMain.CurrentProgram.sExeName), "test", MessageBoxButton.OKCancel);
 								if (MessageBoxResult.Cancel == mResult)

@@ -469,9 +469,11 @@ namespace CalroNia
 
             if (b)
             {
-                // The ITIN group range here is 71 to 79, narrower than in ValidITIN.
+                // The accepted ITIN groups are 71 to 87, 91 and 95 to 98, as in ValidSSN_ATIN_ITIN.
                 if (((string.Compare(Mid(sSSN, 0, 3), "900") > 0) && (string.Compare("999", Mid(sSSN, 0, 3)) > 0)
-                    && (string.Compare(Mid(sSSN, 4, 2), "70") > 0) && (string.Compare("80", Mid(sSSN, 4, 2)) > 0)
+                    && ((string.Compare(Mid(sSSN, 4, 2), "70") > 0) && (string.Compare("88", Mid(sSSN, 4, 2)) > 0)
+                    || ((string.Compare(Mid(sSSN, 4, 2), "90") > 0) && (string.Compare("92", Mid(sSSN, 4, 2)) > 0))
+                    || ((string.Compare(Mid(sSSN, 4, 2), "94") > 0) && (string.Compare("99", Mid(sSSN, 4, 2)) > 0)))
                     && (string.Compare(Mid(sSSN, 7, 4), "0000") > 0) && (string.Compare("9999", Mid(sSSN, 7, 4)) > 0)))
                 {
                     ShowMessage("Note: The Social Security number you just entered is an ITIN.");
@@ -699,7 +701,9 @@ namespace CalroNia
             prompt.Controls.Add(textLabel);
             prompt.AcceptButton = confirmation;
             prompt.ShowDialog();
-            return SelnerelUtils.StringToInt(textBox.Text);
+            Int32 iResult = SelnerelUtils.StringToInt(textBox.Text);
+            prompt.Dispose();
+            return iResult;
         }
         public static string GetString(string text, string caption)
         {
@@ -713,7 +717,9 @@ namespace CalroNia
             prompt.Controls.Add(textLabel);
             prompt.AcceptButton = confirmation;
             prompt.ShowDialog();
-            return textBox.Text;
+            string sResult = textBox.Text;
+            prompt.Dispose();
+            return sResult;
         }
         public static string GetString(string text, string caption, string startText)
         {
@@ -728,7 +734,9 @@ namespace CalroNia
             prompt.AcceptButton = confirmation;
             textBox.Text = startText;
             prompt.ShowDialog();
-            return textBox.Text;
+            string sResult = textBox.Text;
+            prompt.Dispose();
+            return sResult;
         }
         public static string GetPassword(string text, string caption)
         {
@@ -743,7 +751,9 @@ namespace CalroNia
             prompt.Controls.Add(textLabel);
             prompt.AcceptButton = confirmation;
             prompt.ShowDialog();
-            return textBox.Text;
+            string sResult = textBox.Text;
+            prompt.Dispose();
+            return sResult;
         }
         public static void GetDateRange(string text, string caption, ref string DateFrom, ref string DateTo)
         {
@@ -766,6 +776,7 @@ namespace CalroNia
             prompt.ShowDialog();
             DateFrom = DateFromBox.Text;
             DateTo = DateToBox.Text;
+            prompt.Dispose();
         }
         public static DateTime StringToTDateTime(string sDate)
         {
