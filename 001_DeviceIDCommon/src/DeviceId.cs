@@ -50,8 +50,9 @@ namespace DeviceIDCommon
             // SELECT * FROM Win32_OperatingSystem
             SelectQuery selectQuery = new SelectQuery("Win32_OperatingSystem");
 
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, selectQuery);
-            foreach (ManagementObject item in searcher.Get())
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, selectQuery))
+            using (ManagementObjectCollection items = searcher.Get())
+            foreach (ManagementObject item in items)
             {
                 // Only the first three characters are parsed, e.g. "6.1.7601" gives 6.1 and
                 // "5.1.2600" gives 5.1; a two-digit major such as "10.0.19041" gives 10. The
@@ -142,6 +143,7 @@ namespace DeviceIDCommon
                         // general catch below then returns false.
                         Selnerel_.SetValue("EfileDeviceID", strVal.Substring(0, 40), RegistryValueKind.String);
                     }
+                    SOFTWARE_.Close();
                     return true;
                 }
                 catch (UnauthorizedAccessException e)
@@ -167,10 +169,13 @@ namespace DeviceIDCommon
             // SELECT UUID FROM Win32_ComputerSystemProduct
             string uuid = "";
             SelectQuery selectQuery = new SelectQuery("Win32_ComputerSystemProduct");
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, selectQuery);
-            ManagementObject computerInfo = searcher.Get().OfType<ManagementObject>().FirstOrDefault();
-            // Convert.ToString turns a null UUID into an empty string instead of throwing.
-            if (computerInfo != null) uuid = Convert.ToString(computerInfo["UUID"]);
+            using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, selectQuery))
+            using (ManagementObjectCollection items = searcher.Get())
+            {
+                ManagementObject computerInfo = items.OfType<ManagementObject>().FirstOrDefault();
+                // Convert.ToString turns a null UUID into an empty string instead of throwing.
+                if (computerInfo != null) uuid = Convert.ToString(computerInfo["UUID"]);
+            }
             return uuid;
         }
 
@@ -185,10 +190,13 @@ namespace DeviceIDCommon
                 selectQuery = new SelectQuery(@"Win32_PhysicalMedia", @"Tag='\\\\.\\PHYSICALDRIVE0'");
             else
                 selectQuery = new SelectQuery(@"Win32_DiskDrive", @"DeviceID='\\\\.\\PHYSICALDRIVE0'");
-            ManagementObjectSearcher hardDiskSearcher = new ManagementObjectSearcher(scope, selectQuery);
-            ManagementObject hardDiskInfo = hardDiskSearcher.Get().OfType<ManagementObject>().FirstOrDefault();
-            // Convert.ToString turns a null SerialNumber into an empty string instead of throwing.
-            if (hardDiskInfo != null) serial = Convert.ToString(hardDiskInfo["SerialNumber"]);
+            using (ManagementObjectSearcher hardDiskSearcher = new ManagementObjectSearcher(scope, selectQuery))
+            using (ManagementObjectCollection hardDisks = hardDiskSearcher.Get())
+            {
+                ManagementObject hardDiskInfo = hardDisks.OfType<ManagementObject>().FirstOrDefault();
+                // Convert.ToString turns a null SerialNumber into an empty string instead of throwing.
+                if (hardDiskInfo != null) serial = Convert.ToString(hardDiskInfo["SerialNumber"]);
+            }
             return serial;
         }
     }

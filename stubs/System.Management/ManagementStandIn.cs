@@ -45,7 +45,7 @@ namespace System.Management
         }
     }
 
-    public class ManagementObjectCollection : IEnumerable
+    public class ManagementObjectCollection : IEnumerable, IDisposable
     {
         private List<ManagementObject> Items;
 
@@ -58,9 +58,14 @@ namespace System.Management
         {
             return Items.GetEnumerator();
         }
+
+        // Nothing to release: the instances are read from a file, not held by WMI.
+        public void Dispose()
+        {
+        }
     }
 
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         private SelectQuery Query;
 
@@ -103,6 +108,10 @@ namespace System.Management
                     Found.Add(Item);
             }
             return new ManagementObjectCollection(Found);
+        }
+
+        public void Dispose()
+        {
         }
     }
 }
